@@ -330,7 +330,7 @@ namespace DordaTix
                 // Takes the file name without folder or extension; for C:\x\IOBoard_Device_A.dll
                 // that gives IOBoard_Device_A, and the plugin class must be
                 // IOBoard_Device_A.PlugIn.
-                string fileNameBase = possibles[i].Substring(possibles[i].LastIndexOf(@"\") + 1, possibles[i].IndexOf(".dll") - possibles[i].LastIndexOf(@"\") - 1);
+                string fileNameBase = System.IO.Path.GetFileNameWithoutExtension(possibles[i]);
                 Type possibleClassType = null;
                 try
                 {
