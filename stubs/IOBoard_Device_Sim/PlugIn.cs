@@ -302,7 +302,7 @@ namespace IOBoard_Device_Sim
         readonly AnalogOut source;
         readonly StreamChannel[] channels = { new StreamChannel("AIN1"), new StreamChannel("AIN2") };
         AnalogStreamTimeRange timeRange;
-        uint samplingDiv;
+        uint samplingDiv, triggerChannel;
         bool overrange;
         double time;
 
@@ -311,7 +311,6 @@ namespace IOBoard_Device_Sim
         public StreamTriggerMode TriggerMode { get; set; }
         public StreamTriggerSlope TriggerSlope { get; set; }
         public StreamTriggerSource TriggerSource { get; set; }
-        public uint TriggerChannel { get; set; }
         public StreamCollectMode CollectionMode { get; set; }
         public double TriggerLevel { get; set; }
         public uint PointsPerChannel { get; set; }
@@ -325,6 +324,13 @@ namespace IOBoard_Device_Sim
         public string[] suggestedTimeDiv { get { return new[] { "1 ms", "10 ms", "100 ms" }; } }
         public bool SupportsPretriggering { get { return true; } }
         public IOBoardAnalogStreamChannel[] Channels { get { return channels; } }
+
+        public uint TriggerChannel
+        {
+            get { return triggerChannel; }
+            // The board has no trigger channel past its last channel.
+            set { if (value >= channels.Length) throw new ArgumentOutOfRangeException("TriggerChannel"); triggerChannel = value; }
+        }
 
         public uint SamplingDiv
         {
