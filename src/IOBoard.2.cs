@@ -142,6 +142,8 @@ namespace DordaTix
         public string openDevice(int currentDevicesIndex)
         {
             refreshDevices();
+            // A board already open is closed first, so its handle is released.
+            closeDevice();
             try
             {
                 deviceInfo = (DeviceInformation)currentDevices[currentDevicesIndex - 1];
@@ -205,11 +207,14 @@ namespace DordaTix
             {
                 ApplicationSettings = Registry.CurrentUser.OpenSubKey("Software\\Selladex\\Mobile Studio Desktop\\Settings");
                 appPath = (string)ApplicationSettings.GetValue("AppPath");
+                ApplicationSettings.Close();
             }
             catch (Exception ex)
             {
                 return;
             }
+            // A key without the AppPath value finds no boards, as a missing key does.
+            if (appPath == null) return;
 
             // A file named IOBoard_Device_X.dll is only used if it contains a type named
             // IOBoard_Device_X.PlugIn.

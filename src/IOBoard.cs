@@ -177,6 +177,8 @@ namespace DordaTix
             // The list is rebuilt before indexing, so the index refers to the boards present now,
             // not to an earlier getNumDevices call.
             refreshDevices();
+            // A board already open is closed first, so its handle and stream hooks are released.
+            closeDevice();
 
             try
             {
@@ -232,13 +234,19 @@ namespace DordaTix
         }
 
         /// <summary>
-        /// Safe to call twice; only the device is released, and the subsystem fields keep their old
-        /// references.
+        /// Safe to call twice; only the device and its stream's event hooks are released, and the
+        /// subsystem fields keep their old references.
         /// </summary>
         public void closeDevice()
         {
             if (OpenedDevice != null)
             {
+                if (AnStr != null)
+                {
+                    AnStr.SampleRateChanged -= new delegate_SampleRateChanged(AnStr_SampleRateChanged);
+                    AnStr.StreamStatusChanged -= new delegate_StreamStatusChanged(AnStr_StreamStatusChanged);
+                    AnStr.OverrangeChanged -= new delegate_OverrangeChanged(AnStr_OverrangeChanged);
+                }
                 OpenedDevice.Close();
                 OpenedDevice = null;
             }
@@ -306,7 +314,7 @@ namespace DordaTix
 
         /// <summary>
         /// Loads every IOBoard_Device_*.dll in the install path read from the registry. A missing
-        /// key leaves the plugin list empty, so no boards are found.
+        /// key or value leaves the plugin list empty, so no boards are found.
         /// </summary>
         private void findIDevicePlugins()
         {
@@ -317,11 +325,14 @@ namespace DordaTix
             {
                 RegistryKey Software_Key = Registry.LocalMachine.OpenSubKey("Software\\Selladex\\Mobile Studio Desktop");
                 pluginPath = (string)Software_Key.GetValue("Path");
+                Software_Key.Close();
             }
             catch (Exception e)
             {
                 return;
             }
+            // A key without the Path value finds no boards, as a missing key does.
+            if (pluginPath == null) return;
 
             string[] possibles = System.IO.Directory.GetFiles(pluginPath, "IOBoard_Device_*.dll");
 
@@ -1074,6 +1085,8 @@ namespace DordaTix
             findIDevicePlugins();
             refreshDevices();
 
+            // The handler is static and added once, so the domain holds no IOBoard instance.
+            AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(CurrentDomain_AssemblyResolve);
             AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
         }
 
@@ -1082,7 +1095,7 @@ namespace DordaTix
         /// not on the normal probing path. The name is the first token of the full assembly name
         /// with its trailing comma removed.
         /// </summary>
-        Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+        static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             string[] sections = args.Name.Split();
             string asmName = sections[0].Substring(0, sections[0].Length - 1);
@@ -1091,6 +1104,7 @@ namespace DordaTix
                 // A missing registry key throws here inside the resolve handler.
                 RegistryKey Software_Key = Registry.LocalMachine.OpenSubKey("Software\\Selladex\\Mobile Studio Desktop");
                 string pluginPath = (string)Software_Key.GetValue("Path");
+                Software_Key.Close();
 
                 return Assembly.LoadFrom(pluginPath + "\\" + asmName + ".dll");
             }

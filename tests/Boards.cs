@@ -3,6 +3,9 @@ using Microsoft.Win32;
 using DordaTix;
 using Xunit;
 
+// Mono can fail to load the plug-in when two threads load it for the first time together.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DordaTix.Tests
 {
     /// <summary>
