@@ -191,10 +191,10 @@ namespace DordaTix
         }
         public string serialNumber(){   return OpenedDevice.SerialNumber();    }
 
-        public string[] getAnalogChannelTypes(int channel) { return ((IOBoardDevice)(object)OpenedDevice).channelLabels[channel-1]; }
+        public string[] getAnalogChannelTypes(int channel) { return ((IOBoardDevice)OpenedDevice).channelLabels[channel-1]; }
 
-        public int deviceParameter_int(string paramDesc) { return ((IDevice)(IOBoardDevice)(object)OpenedDevice).deviceParameter_int(paramDesc); }
-        public double deviceParameter_double(string paramDesc) { return ((IDevice)(IOBoardDevice)(object)OpenedDevice).deviceParameter_double(paramDesc); }
+        public int deviceParameter_int(string paramDesc) { return ((IOBoardDevice)OpenedDevice).deviceParameter_int(paramDesc); }
+        public double deviceParameter_double(string paramDesc) { return ((IOBoardDevice)OpenedDevice).deviceParameter_double(paramDesc); }
 
         //Look up the application folder in the registry,
         //and load the device plugins found there:

@@ -435,7 +435,7 @@ namespace DordaTix
         private void initAnalogOut()
         {          
 
-                AnOut = (PlugIn.IOBoardAnalogOut) OpenedDevice.AnalogOut;
+                AnOut = OpenedDevice.AnalogOut;
 
         }
         #endregion
@@ -524,7 +524,7 @@ namespace DordaTix
             event_flags.Add("StreamStatusChanged", false);
             event_flags.Add("OverrangeChanged", false);
 
-            AnStr = (IOBoardAnalogStream) OpenedDevice.AnalogStream;
+            AnStr = OpenedDevice.AnalogStream;
 
             // A device without a stream gets no event hooks, and later stream passthroughs on a
             // null AnStr throw.
@@ -825,7 +825,7 @@ namespace DordaTix
         /// </summary>
         public int[] getDigitalDirections()
         {
-            bool[] bbb = ((IDigitalIOResource)OpenedDevice).getDigitalDirections();
+            bool[] bbb = OpenedDevice.getDigitalDirections();
             int[] intBBB = new int[bbb.Length];
 
             // LabVIEW can't handle "boolean" as an output type, so I cast
@@ -836,7 +836,7 @@ namespace DordaTix
 
         public bool getDigitalDirection(int channel)
         {
-            return ((IDigitalIOResource)OpenedDevice).getDigitalDirection(channel - 1);
+            return OpenedDevice.getDigitalDirection(channel - 1);
         }
 
         public bool setDigitalDirections(int[] states_int)
@@ -846,17 +846,17 @@ namespace DordaTix
             // Only exactly 1 counts as true; 2 or -1 become false.
             for (int i = 0; i < states_int.Length; i++) bbb[i] = states_int[i] == 1;
 
-            return ((IDigitalIOResource)OpenedDevice).setDigitalDirections(bbb);
+            return OpenedDevice.setDigitalDirections(bbb);
         }
 
         public bool setDigitalDirection(int channel, bool state)
         {
-            return ((IDigitalIOResource)OpenedDevice).setDigitalDirection(channel - 1, state);
+            return OpenedDevice.setDigitalDirection(channel - 1, state);
         }
 
         public int[] getDigitalStates()
         {
-            bool[] bbb = ((IDigitalIOResource)OpenedDevice).getDigitalStates();
+            bool[] bbb = OpenedDevice.getDigitalStates();
             int[] intBBB = new int[bbb.Length];
             for (int i = 0; i < bbb.Length; i++) intBBB[i] = bbb[i] ? 1 : 0;
             return intBBB;
@@ -864,19 +864,19 @@ namespace DordaTix
 
         public bool getDigitalState(int channel)
         {
-            return ((IDigitalIOResource)OpenedDevice).getDigitalState(channel - 1);
+            return OpenedDevice.getDigitalState(channel - 1);
         }
 
         public bool setDigitalStates(int[] states_int)
         {
             bool[] bbb = new bool[states_int.Length];
             for (int i = 0; i < states_int.Length; i++) bbb[i] = states_int[i] == 1;
-            return ((IDigitalIOResource)OpenedDevice).setDigitalStates(bbb) ; 
+            return OpenedDevice.setDigitalStates(bbb) ; 
         }
 
         public bool setDigitalState(int channel, bool state)
         {
-            return ((IDigitalIOResource)OpenedDevice).setDigitalState(channel - 1, state);
+            return OpenedDevice.setDigitalState(channel - 1, state);
         }
 
         #endregion
@@ -888,7 +888,7 @@ namespace DordaTix
         /// </summary>
         private void initFuncGen()
         {
-            FuncGens = (IOBoardFunctionGenerator[]) OpenedDevice.FunctionGenerators;
+            FuncGens = OpenedDevice.FunctionGenerators;
         }
 
         public double get_Frequency(int genIndex)
@@ -956,7 +956,7 @@ namespace DordaTix
         internal void initPWM()
         {
            
-                PWMGen = (IOBoardPWMGenerator) OpenedDevice.PWMGenerator;
+                PWMGen = OpenedDevice.PWMGenerator;
             
         }
         /// <summary>
