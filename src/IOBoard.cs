@@ -277,10 +277,10 @@ namespace DordaTix
         public string[] attachedDeviceInfo()
         {
             string[] outStr = new string[5];
-            int tmp1 = 0, tmp2 = 0;
-            OpenedDevice.AttachedDeviceInfo(ref tmp1, ref tmp2, ref outStr[2], ref outStr[3], ref outStr[4]);
-            outStr[0] = string.Format("{0:x}", tmp1);
-            outStr[1] = string.Format("{0:x}", tmp2);
+            int vendorID = 0, productID = 0;
+            OpenedDevice.AttachedDeviceInfo(ref vendorID, ref productID, ref outStr[2], ref outStr[3], ref outStr[4]);
+            outStr[0] = string.Format("{0:x}", vendorID);
+            outStr[1] = string.Format("{0:x}", productID);
 
             return outStr;
         }
@@ -825,13 +825,13 @@ namespace DordaTix
         /// </summary>
         public int[] getDigitalDirections()
         {
-            bool[] bbb = OpenedDevice.getDigitalDirections();
-            int[] intBBB = new int[bbb.Length];
+            bool[] dirs = OpenedDevice.getDigitalDirections();
+            int[] dirs_int = new int[dirs.Length];
 
             // LabVIEW can't handle "boolean" as an output type, so I cast
             // pretty much everything to ints. Ugh..
-            for (int i = 0; i < bbb.Length; i++) intBBB[i] = bbb[i] ? 1 : 0;
-            return intBBB;
+            for (int i = 0; i < dirs.Length; i++) dirs_int[i] = dirs[i] ? 1 : 0;
+            return dirs_int;
         }
 
         public bool getDigitalDirection(int channel)
@@ -842,11 +842,11 @@ namespace DordaTix
         public bool setDigitalDirections(int[] states_int)
         {
             //ugh data types. just ugh.
-            bool[] bbb = new bool[states_int.Length];
+            bool[] states = new bool[states_int.Length];
             // Only exactly 1 counts as true; 2 or -1 become false.
-            for (int i = 0; i < states_int.Length; i++) bbb[i] = states_int[i] == 1;
+            for (int i = 0; i < states_int.Length; i++) states[i] = states_int[i] == 1;
 
-            return OpenedDevice.setDigitalDirections(bbb);
+            return OpenedDevice.setDigitalDirections(states);
         }
 
         public bool setDigitalDirection(int channel, bool state)
@@ -856,10 +856,10 @@ namespace DordaTix
 
         public int[] getDigitalStates()
         {
-            bool[] bbb = OpenedDevice.getDigitalStates();
-            int[] intBBB = new int[bbb.Length];
-            for (int i = 0; i < bbb.Length; i++) intBBB[i] = bbb[i] ? 1 : 0;
-            return intBBB;
+            bool[] states = OpenedDevice.getDigitalStates();
+            int[] states_int = new int[states.Length];
+            for (int i = 0; i < states.Length; i++) states_int[i] = states[i] ? 1 : 0;
+            return states_int;
         }
 
         public bool getDigitalState(int channel)
@@ -869,9 +869,9 @@ namespace DordaTix
 
         public bool setDigitalStates(int[] states_int)
         {
-            bool[] bbb = new bool[states_int.Length];
-            for (int i = 0; i < states_int.Length; i++) bbb[i] = states_int[i] == 1;
-            return OpenedDevice.setDigitalStates(bbb) ; 
+            bool[] states = new bool[states_int.Length];
+            for (int i = 0; i < states_int.Length; i++) states[i] = states_int[i] == 1;
+            return OpenedDevice.setDigitalStates(states) ; 
         }
 
         public bool setDigitalState(int channel, bool state)
