@@ -230,10 +230,9 @@ namespace DordaTix
                 Type pluginType = null;
                 try
                 {
-                    Assembly pluginAssembly = null;
                     // If the assembly fails to load or the type is not found, the file is skipped
                     // without any report.
-                    pluginAssembly = Assembly.LoadFrom(files[ii]);
+                    Assembly pluginAssembly = Assembly.LoadFrom(files[ii]);
                     if (pluginAssembly != null)
                         pluginType = pluginAssembly.GetType(name + ".PlugIn", true);
                 }

@@ -132,9 +132,7 @@ namespace DordaTix
         {
             get
             {
-                double[] ret = new double[2] { AnStr.TimeRange.Minimum,
-                                               AnStr.TimeRange.Maximum };
-                return ret;
+                return new double[2] { AnStr.TimeRange.Minimum, AnStr.TimeRange.Maximum };
             }
             set
             {
@@ -170,9 +168,7 @@ namespace DordaTix
         public double[] get_DisplayVerticalRange(int streamChannel)
         {
             AnalogStreamRange range = AnStr.Channels[streamChannel - 1].DisplayVerticalRange;
-            double[] ret = new double[2] {range.Minimum,
-                                          range.Maximum};
-            return ret;
+            return new double[2] { range.Minimum, range.Maximum };
         }
         public void set_DisplayVerticalRange(int streamChannel, double[] value)
         {
@@ -188,9 +184,7 @@ namespace DordaTix
         {
             InputVoltage range = AnStr.Channels[streamChannel - 1].InputVoltageRange;
             // The result is returned as [Negative, Positive].
-            double[] ret = new double[2] { range.Negative,
-                                           range.Positive };
-            return ret;
+            return new double[2] { range.Negative, range.Positive };
         }
 
         public double get_InputResistance(int streamChannel) { return AnStr.Channels[streamChannel - 1].InputResistance;  }

@@ -213,21 +213,15 @@ namespace DordaTix
             // check; every passthrough below depends on these fields.
             if (OpenedDevice != null)
             {
-                if (OpenedDevice != null)
-                {
-
-                    // initAnalogIO reads channelLabels, and the others read their subsystems, from
-                    // OpenedDevice, so all of these must run after it is assigned.
-                    initFuncGen();
-                    initAnalogStream();
-                    initAnalogOut();
-                    initDigitalIO();
-                    initAnalogIO();
-                    initPWM();
-                    initAudioOut();
-
-                }
-
+                // initAnalogIO reads channelLabels, and the others read their subsystems, from
+                // OpenedDevice, so all of these must run after it is assigned.
+                initFuncGen();
+                initAnalogStream();
+                initAnalogOut();
+                initDigitalIO();
+                initAnalogIO();
+                initPWM();
+                initAudioOut();
             }
 
             return outMsg;
@@ -345,8 +339,7 @@ namespace DordaTix
                 Type possibleClassType = null;
                 try
                 {
-                    Assembly possibleAssembly = null;
-                    possibleAssembly = Assembly.LoadFrom(possibles[i]);
+                    Assembly possibleAssembly = Assembly.LoadFrom(possibles[i]);
                     if (possibleAssembly != null)
                     {
                         // Passing true makes a missing type throw, which the catch swallows, so
@@ -376,7 +369,6 @@ namespace DordaTix
         /// </summary>
         private void refreshDevices()
         {
-            int counter = 0;
             currentDevices = new ArrayList();
             for (int pluginCount = 0; pluginCount < IOBoardPlugins.Count; pluginCount++)
             {
@@ -390,7 +382,6 @@ namespace DordaTix
                 }
                 else
                 {
-                    counter = counter + numDevices;
                     for (int devCount = 0; devCount < numDevices; devCount++)
                     {
                         int vendorID = 0, productID = 0;
@@ -648,8 +639,7 @@ namespace DordaTix
         {
             get
             {
-                double[] leanRange = { AnStr.TimeRange.Minimum, AnStr.TimeRange.Maximum };
-                return leanRange;
+                return new double[] { AnStr.TimeRange.Minimum, AnStr.TimeRange.Maximum };
             }
             set
             {
@@ -703,8 +693,7 @@ namespace DordaTix
         public double[] get_DisplayVerticalRange(int streamChannel)
         {
             AnalogStreamRange range = AnStr.Channels[streamChannel - 1].DisplayVerticalRange;
-            double[] leanRange = { range.Minimum, range.Maximum };
-            return leanRange;
+            return new double[] { range.Minimum, range.Maximum };
         }
 
         public void set_DisplayVerticalRange(int streamChannel, double[] value)
@@ -718,8 +707,7 @@ namespace DordaTix
         public double[] get_InputVoltageRange(int streamChannel)
         {
             InputVoltage range = AnStr.Channels[streamChannel - 1].InputVoltageRange;
-            double[] leanRange = { range.Negative, range.Positive };
-            return leanRange;
+            return new double[] { range.Negative, range.Positive };
         }
 
         public double get_InputResistance(int streamChannel)
@@ -964,7 +952,7 @@ namespace DordaTix
         /// </summary>
         public double get_LogicHighVoltage(int PWMChannel)
         {
-            return (PWMGen.Channels[PWMChannel - 1].LogicHighVoltage);
+            return PWMGen.Channels[PWMChannel - 1].LogicHighVoltage;
         }
 
         public double get_LogicLowVoltage(int PWMChannel)
