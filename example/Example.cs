@@ -1,4 +1,4 @@
-// The start of the library: a client that opens the first board and drives it through IOBoard.
+// An example client that opens the first board and drives it through IOBoard.
 using System;
 using Microsoft.Win32;
 using DordaTix;

@@ -4,9 +4,9 @@ using Xunit;
 namespace DordaTix.Tests
 {
     /// <summary>
-    /// One test for each job of IOBoard, as a client drives it.
+    /// One test for each feature of IOBoard, as a client drives it.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         [Fact]
         public void DiscoveryCountsTheBoardsThePlugInsList()
